@@ -405,7 +405,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 
     public void ShowAdsMovie(bool enable)
     {
-
+        AdsVideoRT.SetActive(enable);
     }
 
     public void ReadyPlay()
@@ -631,6 +631,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
     //OptionButton_Restore의 OnClick으로 호출
     public void OnRestore()
     {
+        OnRemoveAds();
     }
 
     public void SetNewOpenUnlock()
