@@ -152,8 +152,12 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            bool waking = value && !active;
             active = value;
-            Engine.Wake(this);
+            if (waking)
+            {
+                Engine.Wake(this);
+            }
         }
 
         public T GetComponent<T>()
@@ -342,7 +346,7 @@ namespace UnityEngine
                 behaviour.started = true;
                 behaviour.Call("Start");
             }
-            foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.destroyed))
+            foreach (MonoBehaviour behaviour in behaviours)
             {
                 behaviour.Call("Update");
             }
@@ -526,7 +530,8 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object, new()
         {
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-            string found = Directory.Exists(Path.GetDirectoryName(file)) ? Directory.GetFiles(Path.GetDirectoryName(file), Path.GetFileName(file) + ".*").FirstOrDefault() : null;
+            string folder = Path.GetDirectoryName(file);
+            string found = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(file) + ".*").FirstOrDefault() : null;
             if (found == null)
             {
                 return null;

@@ -27,8 +27,8 @@ public static class Play
             PlayerPrefs.DeleteAll();
         }
         Engine.Clear();
-        typeof(Singleton<UserDataManager>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(Singleton<TableManager>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Forget<UserDataManager>();
+        Forget<TableManager>();
         Advertisement.isInitialized = false;
         Advertisement.result = ShowResult.Finished;
         InAppPurchase.answer = ResultPay.failed;
@@ -42,6 +42,14 @@ public static class Play
         {
             Engine.Frame();
         }
+    }
+
+    /// <summary>
+    /// Drops the plain class's instance, as a new start of the program does.
+    /// </summary>
+    public static void Forget<T>() where T : class, new()
+    {
+        typeof(Singleton<T>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     public static UIManager UI

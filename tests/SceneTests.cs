@@ -376,7 +376,7 @@ public class SceneTests
     {
         Play.Start();
         Engine.Clear();
-        typeof(Singleton<TableManager>).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        Play.Forget<TableManager>();
         new GameObject("EditManager").AddComponent<EditManager>();
         Assert.Empty(Singleton<TableManager>.instance.NinjaList);
         Engine.Frame();
