@@ -156,18 +156,18 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 
     public void SetTotalScore(int Score)
     {
-        // Zero is written at once with no count-up.
-        if (Score == 0)
-        {
-            TotalScore.text = Score.ToString();
-            return;
-        }
-
         // Stops a running count-up so two coroutines never write the label at once. The new one
         // starts from whatever value the old one last showed.
         if (ShowTotalScore != null)
         {
             StopCoroutine(ShowTotalScore);
+        }
+
+        // Zero is written at once with no count-up.
+        if (Score == 0)
+        {
+            TotalScore.text = Score.ToString();
+            return;
         }
 
         ShowTotalScore = StartCoroutine(ShowScore(TotalScore, Score));
@@ -188,12 +188,12 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 
         while (true)
         {
-            int lerp = (int)Mathf.Lerp(current, score, time);
+            int lerp = (int)Mathf.Lerp(current, score, time / showTime);
             label.text = lerp.ToString();
 
             // Time grows by 0.016666 per step and the loop ends once it passes 0.2, so about 12
-            // steps of one 60 fps frame each run. For example, Lerp(100, 200, 0.1) shows 110 after
-            // truncation.
+            // steps of one 60 fps frame each run. For example, at time 0.1 Lerp(100, 200, 0.5) shows
+            // 150.
             time += lerpTime;
             if (time > showTime)
             {

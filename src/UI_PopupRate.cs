@@ -31,19 +31,22 @@ public class UI_PopupRate : UI_Popup
     }
 
     /// <summary>
-    /// Opens the store page, then hides the popup directly without calling UIManager.ClosePopup.
+    /// Opens the store page, hides the popup at once and closes it through UIManager.ClosePopup.
     /// </summary>
     public void OnGoReview()
     {
         Application.OpenURL(string.Format("https://play.google.com/store/apps/details?id={0}", "com.ObriRo.NinjaHelix"));
         this.gameObject.SetActive(false);
+        OnClose();
     }
 
     /// <summary>
-    /// Hides the popup only; nothing is saved, so the prompt can be shown again.
+    /// Hides the popup at once and closes it through UIManager.ClosePopup; nothing is saved, so the
+    /// prompt can be shown again.
     /// </summary>
     public void OnNotNow()
     {
         this.gameObject.SetActive(false);
+        OnClose();
     }
 }

@@ -260,6 +260,7 @@ public class UserDataManager : Singleton<UserDataManager>
         PlayerPrefs.SetInt("StageNo", 1);
         PlayerPrefs.SetInt("ColorIndex", -1);
         PlayerPrefs.SetInt("MaxScore", 0);
+        PlayerPrefs.SetInt("CurrentScore", 0);
         PlayerPrefs.SetInt("ShowAdsCount", 0);
         PlayerPrefs.SetInt("LoginCount", 0);
         PlayerPrefs.SetInt("LoginDay", 0);
