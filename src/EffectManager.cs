@@ -31,10 +31,10 @@ public class Effect : MonoBehaviour
 
     /// <summary>
     /// Plays the ParticleSystem on each direct child, skipping the root and deeper descendants.
-    /// With destroyAuto set, it pools the object after the longest child duration: children of 0.5
+    /// With returnAuto set, it pools the object after the longest child duration: children of 0.5
     /// s and 1.2 s return it after 1.2 s.
     /// </summary>
-    public void StartPlay(bool destroyAuto)
+    public void StartPlay(bool returnAuto)
     {
         float duration = 0;
 
@@ -55,16 +55,15 @@ public class Effect : MonoBehaviour
 
         // Without any child particle system, duration stays 0 and the object is never returned
         // automatically.
-        if (duration > 0 && destroyAuto)
+        if (duration > 0 && returnAuto)
         {
-            StartCoroutine(WaitDestroy(duration));
+            StartCoroutine(WaitReturn(duration));
         }
     }
 
-    IEnumerator WaitDestroy(float time)
+    IEnumerator WaitReturn(float time)
     {
         yield return new WaitForSeconds(time);
-        // Despite the name, the object is deactivated and pooled, not destroyed.
         EffectManager.instance.ReturnEffect(this.gameObject);
     }
 }
