@@ -250,10 +250,10 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
         {
             StopCoroutine(ShowProgress);
         }
-        ShowProgress = StartCoroutine(StartStageProgressAnimation2());
+        ShowProgress = StartCoroutine(PlayStageProgressAnimation());
     }
 
-    IEnumerator StartStageProgressAnimation2()
+    IEnumerator PlayStageProgressAnimation()
     {
         StageProgress.GetComponent<Animation>().Stop();
         StageProgress.GetComponent<Animation>().Play("UI_Progress_01");
