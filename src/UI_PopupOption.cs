@@ -52,8 +52,7 @@ public class UI_PopupOption : UI_Popup
     }
 
     /// <summary>
-    /// Closes through UIManager rather than by deactivating itself, unlike the rate popup's
-    /// buttons.
+    /// Closes through UIManager rather than by deactivating itself.
     /// </summary>
     public override void OnClose()
     {
